@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class MovingPlatform : MonoBehaviour
+{
+    private void Awake()
+    {
+        this.home = base.transform.localPosition;
+    }
+
+    protected virtual void DoFixedUpdate()
+    {
+        Vector3 vector = this.home + new Vector3(Mathf.Sin(Time.timeSinceLevelLoad * this.speed) * this.width / 2f, 0f, 0f);
+        Vector3 vector2 = vector - base.transform.localPosition;
+        this.velocity = vector2 / Time.fixedDeltaTime;
+        base.transform.localPosition = vector;
+    }
+
+    private void FixedUpdate()
+    {
+        this.DoFixedUpdate();
+    }
+
+    public float width = 10f;
+
+    public float speed = 1f;
+
+    private Vector3 home;
+
+    [HideInInspector]
+    public Vector2 velocity;
+}

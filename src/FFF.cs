@@ -84,7 +84,7 @@ public class FFF : MonoBehaviour {
 			use_timer = true;
 			match_timer = 60*CharSelect.time;
 		}
-		PREMATCH = false;
+		PREMATCH = true;
 		while (LoadingScreen.StillLoading ())
 			yield return 1;
 		yield return new WaitForSeconds (0.2f);
@@ -106,21 +106,21 @@ public class FFF : MonoBehaviour {
 				for(int i = 0; i < Fighter.ALL_FIGHTERS.Count; i++)
 				{
 					Fighter f = Fighter.ALL_FIGHTERS[i];
-					if(lives[i+1] > maxLives)
+					if(lives[f.player] > maxLives)
 					{
 						chosen = f;
-						chosenP = i+1;
-						maxLives = lives[i+1];
+						chosenP = f.player;
+						maxLives = lives[f.player];
 						minDamage = chosen.damage;
 					}
-					else if(lives[i+1] == maxLives)
+					else if(lives[f.player] == maxLives)
 					{
 						if(minDamage > f.damage)
 						{
-							chosenP = i+1;
+							chosenP = f.player;
 							minDamage = f.damage;
 							chosen = f;
-							maxLives = lives[i+1];
+							maxLives = lives[f.player];
 						}
 						else if(minDamage == f.damage)
 						{

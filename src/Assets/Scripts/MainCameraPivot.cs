@@ -50,7 +50,7 @@ public class MainCameraPivot : MonoBehaviour
 			dist = -150;
 		}
 		transform.position = Vector3.Lerp(transform.position, pos, Time.unscaledDeltaTime * 5);
-		cam.transform.localPosition = Vector3.Lerp(cam.transform.localPosition, new Vector3(camlocal.x, camlocal.y, dist), Time.deltaTime * 50);
+		cam.transform.localPosition = Vector3.Lerp(cam.transform.localPosition, new Vector3(camlocal.x, camlocal.y, dist), Time.unscaledDeltaTime * 50);
 
 		if (Controls.ButtonDown("LB", FFF.WHO_PAUSED))
 		{

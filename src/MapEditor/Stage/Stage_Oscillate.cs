@@ -9,10 +9,12 @@ public class Stage_Oscillate : MonoBehaviour
     Vector3 home;
     void Awake()
     {
+        home = transform.localPosition;
     }
 
     // Update is called once per frame
     void Update()
     {
+        transform.localPosition = home + Vector3.right * Mathf.Sin((Time.timeSinceLevelLoad + starting_t) * spd) * mag;
     }
 }

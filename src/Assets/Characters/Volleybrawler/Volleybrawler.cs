@@ -360,6 +360,7 @@ public class Volleybrawler : MoveSet {
         b.GetComponent<Rigidbody2D>().velocity = stick * 15f;
         b.GetComponent<Rigidbody2D>().angularVelocity = 1000;
         ball = b;
+        ballRespawn = 0;
 
         rig.velocity = Vector2.zero;
         spiking = true;

@@ -48,6 +48,7 @@ public class Joystick_SwitchPro : Joystick
             case "Y": return 3;
             case "B": return 2;
             case "Start": return 9;
+            case "LB": return 4;
         }
         return 5;
     }

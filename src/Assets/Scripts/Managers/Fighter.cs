@@ -10,6 +10,7 @@ public interface CanHit
 
 	MoveStats GetMoveStats ();
 	Rigidbody2D Rig ();
+	bool Hit (Hit h);
 }
 
 public class Fighter : MonoBehaviour, CanHit
@@ -227,7 +228,7 @@ public class Fighter : MonoBehaviour, CanHit
   }
 
   //left: from the perspective of the fighter if it were facing left. if right is being touched and left is the argument
-	public bool CheckGround(bool left, float radius, float dist = 200f) //200: arbitrary value for cast
+	public bool CheckGround(bool left = false, float radius = 0f, float dist = 200f) //200: arbitrary value for cast
 	{
     float distFactor = radius;
 		if (left)
@@ -385,6 +386,8 @@ public class Fighter : MonoBehaviour, CanHit
   		manually_flailing = false;
   	}
 
+    overlap_add += shove;
+    shove = Vector2.zero;
 		PhysicsStateUpdate();
 
 		//Hitstun & ledge grab

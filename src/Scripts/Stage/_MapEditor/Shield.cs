@@ -22,4 +22,8 @@ public class Shield : MonoBehaviour, CanHit
     {
         return parent.Hit(h);
     }
+    public Collider2D Hitbox() { return col; }
+    public Vector2 Ass() { return parent.Ass(); }
+    public MoveStats GetMoveStats() { return parent.GetMoveStats(); }
+    public Rigidbody2D Rig() { return parent.Rig(); }
 }

@@ -280,7 +280,7 @@ public class JitsuStockMarket : MonoBehaviour
         {
             parent.DisplayTitle("Amazing Quarter!");
         }
-        else if (value <= 0)
+        else if (value <= 0.5f)
         {
             parent.DisplayTitle("Terrible Quarter!");
             voxstr = "fail";

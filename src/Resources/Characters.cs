@@ -1,6 +1,7 @@
 // The 13 fighters under "Characters/Spawn/<name>" (the lowercased character names SpawnPoint loads): a Fighter with its
 // MoveSet, a body and a 1x1 collider on layer Fighter, a first child "Sprite" (SpriteRenderer, AnimSet with placeholder
-// frames, FighterSprite), and the children and references each move set reads.
+// frames, FighterSprite), and the children and references each move set reads. Interloper's door stands at its feet
+// (Fighter.Ass), so the door and the fighter move together as Interloper's warp expects.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -36,7 +37,6 @@ public static class Characters
 		Spawn<F22>("f22", out s);
 		Spawn<Goblin>("goblin", out s);
 
-		// The door stands at the fighter's feet (Fighter.Ass), so moving either keeps them together.
 		Interloper interloper = Spawn<Interloper>("interloper", out s, "crouch");
 		GameObject door = Child(interloper.gameObject, "Door");
 		door.transform.localPosition = new Vector3(0f, -0.5f, 0.2f);

@@ -41,8 +41,9 @@ public static class Prefabs
 	[RuntimeInitializeOnLoadMethod]
 	static void Register()
 	{
-		foreach (string p in new[] { "Hitboxes/Hit", "ShieldBreakHit", "Attacks/CrabSlash", "Attacks/OmenPulse", "Hitboxes/Omen Laser Explosion" })
+		foreach (string p in new[] { "Hitboxes/Hit", "Attacks/CrabSlash", "Attacks/OmenPulse", "Hitboxes/Omen Laser Explosion" })
 			HitBox(Engine.Prefab(p), One);
+		HitBox(Engine.Prefab("ShieldBreakHit"), One).damage = 0f;
 		foreach (string p in new[] { "Hitboxes/Explosion", "Hitboxes/CrashExplosion", "Hitboxes/Goblin Balloon Explosion", "Hitboxes/Goblin Bomb Explosion", "Hitboxes/Bubble Balloon Pop", "Attacks/SunBlast", "Attacks/Sunshine" })
 			HitBox(Engine.Prefab(p), One * 2.5f).radialPortion = 1f;
 		foreach (string p in new[] { "Attacks/Slash", "Attacks/Slash 1", "Attacks/BigSlash", "Attacks/BigSlash 1", "Attacks/SlashSpin" })

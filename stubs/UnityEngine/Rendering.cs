@@ -45,6 +45,7 @@ namespace UnityEngine
 		public Color startColor = Color.white, endColor = Color.white;
 		public int positionCount { get { return positions.Length; } set { System.Array.Resize(ref positions, value); } }
 		public void SetPositions(Vector3[] p) { System.Array.Copy(p, positions, System.Math.Min(p.Length, positions.Length)); }
+		public Vector3 GetPosition(int index) { return positions[index]; }
 	}
 
 	public class TextMesh : Component

@@ -56,6 +56,7 @@ public static class Prefabs
 		missile.radialPortion = 1f;
 		missile.gameObject.AddComponent<Missile>();
 		Hit bomb = Shot("Hitboxes/Bomb", 1f, 3f);
+		bomb.GetComponent<BoxCollider2D>().size = One * 0.5f;
 		bomb.radialPortion = 1f;
 		bomb.hitsObjects = true;
 		Hit squeaker = Shot("Attacks/Squeaker", 1f, 5f);

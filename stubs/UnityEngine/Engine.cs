@@ -37,7 +37,7 @@ namespace UnityEngine
 		public static TextWriter Log = Console.Out;
 		public static bool QuitRequested { get; internal set; }
 
-		public static void EnsureInitialized()
+		internal static void EnsureInitialized()
 		{
 			if (initialized) return;
 			initialized = true;
@@ -374,7 +374,7 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.inFixedStep ? fixedDeltaTime : deltaTimeValue; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float unscaledDeltaTime { get { return unscaledDeltaTimeValue; } }
-		public static float unscaledTime { get { return realtime; } }
+		internal static float unscaledTime { get { return realtime; } }
 		public static float realtimeSinceStartup { get { return realtime; } }
 		public static float time { get { return timeValue; } }
 		public static float timeSinceLevelLoad { get { return timeValue - levelLoadTime; } }

@@ -65,7 +65,7 @@ namespace UnityEngine
 
 		static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+		internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp(t, 0f, 1f); return a + (b - a) * t; }
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
 		{
@@ -109,7 +109,7 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		internal static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			Vector3 n = axis.normalized;
 			float h = angle * Mathf.Deg2Rad * 0.5f, s = Mathf.Sin(h);
@@ -143,7 +143,7 @@ namespace UnityEngine
 
 		static float Degrees(float rad) { float d = rad / Mathf.Deg2Rad % 360f; return d < 0f ? d + 360f : d; }
 
-		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
@@ -154,7 +154,7 @@ namespace UnityEngine
 			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 
-		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+		internal static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{
 			Vector3 a = from.normalized, b = to.normalized;
 			float d = a.x * b.x + a.y * b.y + a.z * b.z;
@@ -170,7 +170,7 @@ namespace UnityEngine
 		}
 
 		// Turns z onto forward with y as near Vector3.up as it can be; a forward along up turns by FromToRotation.
-		public static Quaternion LookRotation(Vector3 forward)
+		internal static Quaternion LookRotation(Vector3 forward)
 		{
 			Vector3 f = forward.normalized, r = Vector3.Cross(Vector3.up, f).normalized;
 			if (r.magnitude < 0.5f) return FromToRotation(Vector3.forward, f);

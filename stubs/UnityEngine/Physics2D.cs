@@ -148,7 +148,7 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
+		internal const int DefaultRaycastLayers = ~(1 << 2);
 		const float Skin = 0.01f;
 		internal static readonly string[] layerNames = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
 			null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null };
@@ -302,11 +302,6 @@ namespace UnityEngine
 		}
 
 		// ---- queries ----
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return First(Cast(origin, 0f, direction, distance, layerMask));
-		}
-
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(origin, 0f, direction, distance, layerMask);

@@ -9,7 +9,7 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0];
+		internal Vector3[] vertices = new Vector3[0];
 		public void GetVertices(List<Vector3> list) { list.Clear(); list.AddRange(vertices); }
 	}
 

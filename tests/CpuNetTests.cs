@@ -22,6 +22,15 @@ public class CpuNetTests
 			Engine.Step();
 		Assert.True(f[0].damage > 0);
 		Assert.True(f[1].transform.position.x < 2f);
+		// Issue 16: a dead opponent is no target; the CPU stays on the stage until it respawns.
+		Host.Place(f[0], 30f, 2f);
+		Engine.Run(0.3f);
+		float x = f[1].transform.position.x;
+		Assert.True(f[0].Dead());
+		while (f[0].Dead())
+			Engine.Step();
+		Assert.InRange(f[1].transform.position.x, x - 1f, x + 1f);
+		Assert.False(f[1].Dead());
 
 		f = Host.Stage(new[] { "crab", "crab" }, "backforth");
 		List<float> xs = new List<float>();

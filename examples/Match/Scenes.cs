@@ -265,6 +265,11 @@ public static class Scenes
 			Box(ledge, 1.5f, 1.5f, true);
 			ledge.AddComponent<Ledge>().rightSide = side == 1;
 		}
+		// Interloper's door: one per scene (InterloperDoor.inst), standing on the stage floor.
+		GameObject door = Obj("InterloperDoor", null, 0, -3, 0.2f);
+		door.AddComponent<SpriteRenderer>();
+		Characters.Anims(door, "interloperdoor", "open", "close");
+		door.AddComponent<InterloperDoor>();
 		GameObject life = Obj("LifeBox", null, 0, 2);
 		Box(life, 44, 30, true);
 		life.AddComponent<LifeBox>();

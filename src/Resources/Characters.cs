@@ -1,7 +1,7 @@
 // The 13 fighters under "Characters/Spawn/<name>" (the lowercased character names SpawnPoint loads): a Fighter with its
 // MoveSet, a body and a 1x1 collider on layer Fighter, a first child "Sprite" (SpriteRenderer, AnimSet with placeholder
-// frames, FighterSprite), and the children and references each move set reads. Interloper's door stands at its feet
-// (Fighter.Ass), so the door and the fighter move together as Interloper's warp expects.
+// frames, FighterSprite), and the children and references each move set reads. Interloper's door is not here: it stands
+// on the stage, one per scene (InterloperDoor.inst).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -37,12 +37,7 @@ public static class Characters
 		Spawn<F22>("f22", out s);
 		Spawn<Goblin>("goblin", out s);
 
-		Interloper interloper = Spawn<Interloper>("interloper", out s, "crouch");
-		GameObject door = Child(interloper.gameObject, "Door");
-		door.transform.localPosition = new Vector3(0f, -0.5f, 0.2f);
-		door.AddComponent<SpriteRenderer>();
-		Anims(door, "interloperdoor", "open", "close");
-		door.AddComponent<InterloperDoor>();
+		Spawn<Interloper>("interloper", out s, "crouch");
 
 		Jitsugyoka jitsu = Spawn<Jitsugyoka>("jitsugyoka", out s, "crouch", "shoot");
 		GameObject j = jitsu.gameObject;
@@ -135,7 +130,7 @@ public static class Characters
 		return moves;
 	}
 
-	static void Anims(GameObject go, string owner, params string[] names)
+	public static void Anims(GameObject go, string owner, params string[] names)
 	{
 		go.AddComponent<AnimSet>().anims = names.Select(n => new AnimSet.Anim
 		{

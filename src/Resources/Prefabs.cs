@@ -41,12 +41,15 @@ public static class Prefabs
 	[RuntimeInitializeOnLoadMethod]
 	static void Register()
 	{
-		foreach (string p in new[] { "Hitboxes/Hit", "Attacks/CrabSlash", "Attacks/OmenPulse", "Hitboxes/Omen Laser Explosion" })
+		foreach (string p in new[] { "Hitboxes/Hit", "Attacks/CrabSlash", "Attacks/OmenPulse", "Hitboxes/Omen Laser Explosion", "Attacks/SlashSpin" })
 			HitBox(Engine.Prefab(p), One);
 		HitBox(Engine.Prefab("ShieldBreakHit"), One).damage = 0f;
-		foreach (string p in new[] { "Hitboxes/Explosion", "Hitboxes/CrashExplosion", "Hitboxes/Goblin Balloon Explosion", "Hitboxes/Goblin Bomb Explosion", "Hitboxes/Bubble Balloon Pop", "Attacks/SunBlast", "Attacks/Sunshine" })
+		foreach (string p in new[] { "Hitboxes/Explosion", "Hitboxes/CrashExplosion", "Hitboxes/Goblin Balloon Explosion", "Hitboxes/Goblin Bomb Explosion", "Hitboxes/Bubble Balloon Pop", "Attacks/SunBlast" })
 			HitBox(Engine.Prefab(p), One * 2.5f).radialPortion = 1f;
-		foreach (string p in new[] { "Attacks/Slash", "Attacks/Slash 1", "Attacks/BigSlash", "Attacks/BigSlash 1", "Attacks/SlashSpin" })
+		Hit sunshine = HitBox(Engine.Prefab("Attacks/Sunshine"), One * 2.5f);
+		sunshine.radialPortion = 1f;
+		sunshine.destroyOnHit = false;
+		foreach (string p in new[] { "Attacks/Slash", "Attacks/Slash 1", "Attacks/BigSlash", "Attacks/BigSlash 1" })
 			HitBox(Child(Engine.Prefab(p), "Hit"), One);
 		foreach (string p in new[] { "Attacks/BufferBullet", "Attacks/BufferPunch", "Attacks/Fireball", "Attacks/JitsuBullet" })
 			Shot(p, 0f, 0.1f);

@@ -12,7 +12,7 @@ public class MAI_ChaseMixupBehaviour : MAI_Behavior
 	protected override void _DoUpdate(List<AI_ControlsDesire> controls)
 	{
 		Fighter me = parent.parent;
-		Fighter target = parent.aggro;
+		Fighter target = parent.aggro != null && !parent.aggro.Dead() ? parent.aggro : null;
 		if (target == null)
 		{
 			foreach (Fighter f in Fighter.ALL_FIGHTERS)

@@ -18,9 +18,9 @@ public class Shover : MonoBehaviour
             if(x_dist != 0)
             {
                 float shove = 2f / x_dist;
-                if(shove > 10)
+                if(Mathf.Abs(shove) > 10)
                 {
-                    shove = 10;
+                    shove = 10 * Mathf.Sign(shove);
                 }
                 currentlyShoving.shove += new Vector2(shove * Time.deltaTime, 0);
             }
@@ -33,6 +33,14 @@ public class Shover : MonoBehaviour
         if(f != null && f != parent)
         {
             currentlyShoving = f;
+        }
+    }
+
+    void OnTriggerExit2D(Collider2D col)
+    {
+        if(col.transform.root.GetComponent<Fighter>() == currentlyShoving)
+        {
+            currentlyShoving = null;
         }
     }
 }

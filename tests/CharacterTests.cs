@@ -80,6 +80,16 @@ public class CharacterTests
 		Host.Place(foe, 0.3f, -1.4f); // standing on the crab
 		Hurts(foe, () => Engine.SetKey("u", true), 0.3f);
 		Engine.SetKey("u", false);
+		// Issue 20: the crab drifts in the air at half the usual aerial speed (0.9 of its dash).
+		Set(me, 0);
+		Host.Tap("space");
+		Engine.SetKey("d", true);
+		Engine.Run(0.25f);
+		Host.Tap("space");
+		Engine.Run(0.3f);
+		Engine.SetKey("d", false);
+		Assert.Equal(Fighter.State.Aerial, me.currentState);
+		Assert.Equal(9.9f, me.Rig().velocity.x, 2);
 	}
 
 	[Fact]

@@ -156,7 +156,7 @@ public class NetPlayer : NetworkBehaviour
 
     private void DoSyncCharSelect(NetPlayer.SyncCharSelect scs, bool host)
     {
-        if (FFF.charNames == null || FFF.charNames.Length <= 5)
+        if (FFF.charNames == null || FFF.charNames.Length < 5)
         {
             FFF.charNames = new string[5];
         }

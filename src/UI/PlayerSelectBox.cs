@@ -89,7 +89,7 @@ public class PlayerSelectBox : MonoBehaviour
                 prevConnected = true;
                 if (JoystickManager.PlayerIsCPU(playerNum))
                 {
-                    UnityEngine.Random.InitState(DateTime.Now.Millisecond);
+                    UnityEngine.Random.InitState(DateTime.Now.Millisecond + playerNum);
                     charImage.transform.localPosition = new Vector3(Screen.width, 0, 0);
                     CharSelectBox csb = CharSelectBox.allChars[UnityEngine.Random.Range(0, CharSelectBox.allChars.Count)];
                     if (FFF.charNames != null)

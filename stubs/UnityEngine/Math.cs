@@ -231,6 +231,7 @@ namespace UnityEngine
 		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }

@@ -41,10 +41,10 @@ public class JoystickSwitch : MonoBehaviour
 
     void Update()
     {
+        Refresh();
         if(!active)
         {
             base_joystick_button.enabled = false;
-            Refresh();
             return;
         }
         base_joystick_button.enabled = true;

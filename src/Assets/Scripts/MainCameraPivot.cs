@@ -71,7 +71,7 @@ public class MainCameraPivot : MonoBehaviour
 
 
 		transform.Rotate(Vector3.up, Controls.LStick(FFF.WHO_PAUSED).x * Time.unscaledDeltaTime * 30);
-		transform.Rotate(transform.right, Controls.LStick(FFF.WHO_PAUSED).y * Time.unscaledDeltaTime * 30);
+		transform.Rotate(Vector3.right, Controls.LStick(FFF.WHO_PAUSED).y * Time.unscaledDeltaTime * 30);
 	}
 
 	void DoUpdate()
@@ -221,7 +221,6 @@ public class MainCameraPivot : MonoBehaviour
 			}
 			if (f.Dead() || !f.gameObject.activeSelf)
             {
-				f.timeDead += Time.deltaTime;
 				if (f.timeDead > 1.5f)
 				{
 					continue;

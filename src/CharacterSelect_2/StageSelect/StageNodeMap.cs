@@ -55,7 +55,7 @@ public class StageNodeMap : MonoBehaviour
 
     void OnDrawGizmosSelected()
     {
-        for(int i=0; i< nodes.Count; i++)
+        for(int i=0; nodes != null && i< nodes.Count; i++)
         {
             Gizmos.color = Color.green;
             Gizmos.DrawLine(nodes[i].Position(), nodes[i].Position() + Vector2.up * 0.5f);

@@ -138,7 +138,7 @@ public class Sun : MoveSet {
         blast.power += powerPlus * x;
         blast.transform.localScale *= (1 + x);
 
-        Xt = X_cooldown;
+        Yt = Y_cooldown;
 
         blast.transform.localScale = new Vector3(0f, 1000f, 1f);
         blast.transform.parent = transform;

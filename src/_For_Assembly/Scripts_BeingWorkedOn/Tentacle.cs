@@ -15,10 +15,10 @@ public class Tentacle : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 		lr = GetComponent<LineRenderer> ();
+		verts = new List<Vector3> ();
 		if (numverts == 0) {
 			return;
 		}
-		verts = new List<Vector3> ();
 		for (int a = 0; a < numverts; a++) {
 			float num = (float)a / (float)(numverts - 1);
 			Vector3 pos = from + (to - from) * num;

@@ -142,13 +142,13 @@ public class Joystick_Keyboard : Joystick
 				aL = MapKey("Right");
 				break;
 			case "R_X":
-				break;
+				return 0;
 			case "L_Y":
 				aR = MapKey("Down");
 				aL = MapKey("Up");
 				break;
 			case "R_Y":
-				break;
+				return 0;
 		}
 		bool stateR, stateL;
 		if(aR.Contains("kp"))

@@ -111,7 +111,7 @@ public class Fighter : MonoBehaviour, CanHit
 
 	private void Awake ()
 	{
-                Fighter.ALL_FIGHTERS = new List<Fighter>();
+                Fighter.ALL_FIGHTERS.RemoveAll(f => f == null);
 		rig = GetComponent<Rigidbody2D> ();
 		sr = GetComponentInChildren<SpriteRenderer> ();
 
@@ -302,7 +302,7 @@ public class Fighter : MonoBehaviour, CanHit
 
 		if (this.currentState == Fighter.State.Grounded)
 		{
-			power_shield_t = 0f;
+			if (!shielding) power_shield_t = 0f;
 
       if (current_ground != prev_ground) {
         prev_ground = current_ground;
@@ -542,7 +542,7 @@ public class Fighter : MonoBehaviour, CanHit
 
   public void ResetGravityScale()
   {
-		rig.gravityScale = stats.gravity * 1f * stats.gravity;
+		rig.gravityScale = stats.gravity * 1f;
   }
 
 	//Physics-based movement updates, involving velocity
@@ -863,7 +863,7 @@ public class Fighter : MonoBehaviour, CanHit
       }
       currentState = State.Aerial;
 
-      GROUND_BELOW = true;
+      GROUND_BELOW = false;
 
       FTools.Create("Effects/Land").transform.position = transform.position + (Vector3)ass;
     }

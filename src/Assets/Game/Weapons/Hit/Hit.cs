@@ -164,7 +164,7 @@ public class Hit : MonoBehaviour {
 	float timer = 0;
 	void Update () {
 		timer -= Time.deltaTime;
-		if (timer <= 0) {
+		if (timer <= 0 && !destroyed) {
 			destroyed = true;
 			if (onDestroy != null) {
 				onDestroy.Invoke();
@@ -183,6 +183,7 @@ public class Hit : MonoBehaviour {
 		}
 		if (parent != null && col.gameObject.GetComponent<Fighter>() == parent && !hurtParent) {
 			col.gameObject.GetComponent<MoveSet>().FriendlyTouch(this);
+			return;
 		}
 		if (GetComponent<Rigidbody2D>() != null) {
 			if (GetComponent<Rigidbody2D>().velocity.magnitude < hurtVelocity) {

@@ -5,7 +5,8 @@ public class MoveStats
 {
     public float floatTime = 0;
     public float float_upDown = 0;
-    public float aerialDash { get { return dash * 0.9f; } set { } }
+    public float aerialDash { get { return dash * aerialDash_multiplier; } set { aerialDash_multiplier = value / dash; } }
+    float aerialDash_multiplier = 0.9f;
 
     public float dash = 22;
     public float dash_acceleration = 25;

@@ -47,9 +47,13 @@ public class JoystickManager : MonoBehaviour
             r.localType = typ;
             j = r;
         }
+        if(j == null)
+        {
+            return -1;
+        }
         if(authoritative_playerindex >= 0)
         {
-            inst.defined_players.Insert(authoritative_playerindex, j);
+            inst.defined_players.Insert(Mathf.Min(authoritative_playerindex, inst.defined_players.Count), j);
         }
         else
         {
@@ -58,10 +62,6 @@ public class JoystickManager : MonoBehaviour
         while(inst.defined_players.Count > 4)
         {
             inst.defined_players.RemoveAt(4);
-        }
-        if(j == null)
-        {
-            return -1;
         }
         return inst.defined_players.IndexOf(j);
     }
@@ -114,7 +114,7 @@ public class JoystickManager : MonoBehaviour
                 for(int i = 0; i < inst.misc_pool.Count; i++)
                 {
                     Joystick joy = inst.misc_pool[i];
-                    if(joy is Joystick_Keyboard && joy.id == new_joy.id)
+                    if(joy is Joystick_Keyboard && joy.type.Equals(new_joy.type))
                     {
                         inst.misc_pool.RemoveAt(i);
                         i--;

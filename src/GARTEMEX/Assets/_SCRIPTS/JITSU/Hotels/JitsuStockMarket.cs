@@ -270,7 +270,7 @@ public class JitsuStockMarket : MonoBehaviour
         share_cash_disp = Mathf.Lerp(share_cash_disp, shares_cash, Time.deltaTime * 50);
         shares_text.text = share_cash_disp.ToString("F2");
 
-        cash_fill_image.fillAmount = Mathf.Lerp(cash_fill_image.fillAmount, owned_cash / (owned_cash + shares_cash), Time.deltaTime * 20);
+        cash_fill_image.fillAmount = Mathf.Lerp(cash_fill_image.fillAmount, owned_cash + shares_cash > 0 ? owned_cash / (owned_cash + shares_cash) : 0, Time.deltaTime * 20);
     }
 
     void EndQuarter()

@@ -155,7 +155,7 @@ public class Hand : MonoBehaviour
         }
         finger.transform.localPosition = finger_home_pos;
         image.sprite = reg_hand_spr;
-        image.enabled = true;
+        image.enabled = hide_because_mouse <= 0;
         Vector2 stick = Vector2.zero;
 
         if (playerNum >= 0 && MoveSetGuide.inst.CurrentPlayer() == playerNum)

@@ -1,4 +1,4 @@
-// Jobs 6-18: each character spawns from its prefab on the stage, and its specials act on an opponent (or on itself).
+// Each character spawns from its prefab on the stage, and its specials act on an opponent (or on itself).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -80,7 +80,7 @@ public class CharacterTests
 		Host.Place(foe, 0.3f, -1.4f); // standing on the crab
 		Hurts(foe, () => Engine.SetKey("u", true), 0.3f);
 		Engine.SetKey("u", false);
-		// Issue 20: the crab drifts in the air at half the usual aerial speed (0.9 of its dash).
+		// The crab drifts in the air at half the usual aerial speed (0.9 of its dash).
 		Set(me, 0);
 		Host.Tap("space");
 		Engine.SetKey("d", true);
@@ -294,7 +294,7 @@ public class CharacterTests
 		Assert.True(other.damage > 0);
 	}
 
-	// Issue 7: a grounded Throb holding B grows hearts that swarm it harmlessly; X launches them into the foe, Y flings them.
+	// A grounded Throb holding B grows hearts that swarm it harmlessly; X launches them into the foe, Y flings them.
 	[Fact]
 	public void Throb_GrowsHeartsWithBAndLaunchesThemWithXAndY()
 	{
@@ -339,7 +339,7 @@ public class CharacterTests
 		Assert.True(ball == null);
 	}
 
-	// Issue 12: a ball thrown long after the last one flies until it hits or its own four seconds pass.
+	// A ball thrown long after the last one flies until it hits or its own four seconds pass.
 	[Fact]
 	public void Volleybrawler_BallThrownAfterALongHoldLivesItsFourSeconds()
 	{

@@ -158,7 +158,7 @@ public class ControllerTests
 		Host.Tap("return");
 		Assert.Equal(new[] { "keyboard_left", "n64" }, Types());
 		Assert.Equal(1, JoystickManager.GetPlayerJoystick(2).id);
-		// Issue 20: left to right pools the left half and takes the right one out of the pool.
+		// Left to right pools the left half and takes the right one out of the pool.
 		JoystickManager.DemandJoystickTypeSwitch(1, "keyboard_right");
 		Host.Tap("enter");
 		Host.Tap("return");

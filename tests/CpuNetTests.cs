@@ -22,7 +22,7 @@ public class CpuNetTests
 			Engine.Step();
 		Assert.True(f[0].damage > 0);
 		Assert.True(f[1].transform.position.x < 2f);
-		// Issue 16: a dead opponent is no target; the CPU stays on the stage until it respawns.
+		// A dead opponent is no target; the CPU stays on the stage until it respawns.
 		Host.Place(f[0], 30f, 2f);
 		Engine.Run(0.3f);
 		float x = f[1].transform.position.x;
@@ -122,7 +122,7 @@ public class CpuNetTests
 		Assert.Equal("omen", Scenes.PlayerBoxes[2].charNameText.text);
 		Assert.Equal(p1, Scenes.PlayerBoxes[1].finger.transform.parent.position);
 
-		// Issue 20: a client keeps its five character names, and puts the host's controllers at the host's places, never
+		// A client keeps its five character names, and puts the host's controllers at the host's places, never
 		// past the list's end (a keyboard and pad 1 share nid 1) nor as a null once four are in.
 		void Client(string js) { typeof(NetPlayer).GetMethod("ReceiveJSON", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(net, new object[] { "SyncCharSelect", js.Replace('\'', '"'), false }); }
 		JoystickManager.Reset();

@@ -1,4 +1,4 @@
-// Jobs 1 (match), 5 (ring-out and respawn), 26 (music) and 30 (death GIFs), and FFF's win rules.
+// The match, ring-out and respawn, music and death GIFs, and FFF's win rules.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

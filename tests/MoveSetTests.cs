@@ -1,4 +1,4 @@
-// MoveSet's rules (issue 11): cooldowns, one ability at a time, cancels by a hit, objects that end with the ability.
+// MoveSet's rules: cooldowns, one ability at a time, cancels by a hit, objects that end with the ability.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 25 (HUD and camera) and 31 (stage pieces and effects).
+// The HUD and camera, and the stage pieces and effects.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;

@@ -7,11 +7,11 @@ public class MoveSetGuide_Button : MonoBehaviour
     private void Awake()
     {
         this.children = new List<CanvasRenderer>();
-        foreach (object obj in base.transform)
+        foreach (object child in base.transform)
         {
-            CanvasRenderer component = ((Transform)obj).GetComponent<CanvasRenderer>();
-            component.SetAlpha(0f);
-            this.children.Add(component);
+            CanvasRenderer childRenderer = ((Transform)child).GetComponent<CanvasRenderer>();
+            childRenderer.SetAlpha(0f);
+            this.children.Add(childRenderer);
         }
     }
 

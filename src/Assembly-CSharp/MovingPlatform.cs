@@ -9,10 +9,9 @@ public class MovingPlatform : MonoBehaviour
 
     protected virtual void DoFixedUpdate()
     {
-        Vector3 vector = this.home + new Vector3(Mathf.Sin(Time.timeSinceLevelLoad * this.speed) * this.width / 2f, 0f, 0f);
-        Vector3 vector2 = vector - base.transform.localPosition;
-        this.velocity = vector2 / Time.fixedDeltaTime;
-        base.transform.localPosition = vector;
+        Vector3 target = this.home + new Vector3(Mathf.Sin(Time.timeSinceLevelLoad * this.speed) * this.width / 2f, 0f, 0f);
+        this.velocity = (target - base.transform.localPosition) / Time.fixedDeltaTime;
+        base.transform.localPosition = target;
     }
 
     private void FixedUpdate()

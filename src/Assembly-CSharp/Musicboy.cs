@@ -28,23 +28,23 @@ public class Musicboy : MoveSet
         return this.Note("B", stick, 16);
     }
 
-    protected IEnumerator Note(string s, Vector2 stick, int o)
+    protected IEnumerator Note(string button, Vector2 stick, int offset)
     {
         this.rig.velocity = Vector2.zero;
         yield return 1;
-        while (Controls.ButtonHold(s, this.player))
+        while (Controls.ButtonHold(button, this.player))
         {
             yield return 1;
         }
-        int semitones = this.Tone(stick) + o;
+        int semitones = this.Tone(stick) + offset;
         double semitone = 1.0594630943592799;
-        double num = 1.0;
+        double pitch = 1.0;
         for (int i = 0; i < semitones; i++)
         {
-            num *= semitone;
+            pitch *= semitone;
         }
         AudioSource audioSource = FTools.PlaySound("tone2", 0.4f);
-        audioSource.pitch = (float)num;
+        audioSource.pitch = (float)pitch;
         yield break;
     }
 
@@ -54,16 +54,16 @@ public class Musicboy : MoveSet
         {
             return 0;
         }
-        float num = Vector2.Angle(Vector2.up, stick.normalized);
+        float angle = Vector2.Angle(Vector2.up, stick.normalized);
         if (stick.x < 0f)
         {
-            num = 360f - num;
+            angle = 360f - angle;
         }
-        int num2 = Mathf.RoundToInt(num / 45f);
-        if (num2 >= 8)
+        int tone = Mathf.RoundToInt(angle / 45f);
+        if (tone >= 8)
         {
-            num2 -= 8;
+            tone -= 8;
         }
-        return num2;
+        return tone;
     }
 }

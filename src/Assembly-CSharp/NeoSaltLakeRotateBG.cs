@@ -8,7 +8,7 @@ public class NeoSaltLakeRotateBG : MonoBehaviour
 
     private void Update()
     {
-        float num = (1f + Mathf.Sin(Time.time * 0.2f)) * 6f;
-        base.transform.Rotate(Vector3.up, num * Time.deltaTime);
+        float degreesPerSecond = (1f + Mathf.Sin(Time.time * 0.2f)) * 6f;
+        base.transform.Rotate(Vector3.up, degreesPerSecond * Time.deltaTime);
     }
 }

@@ -162,15 +162,15 @@ public class NetPlayer : NetworkBehaviour
         }
         for (int i = 0; i < scs.joystickTypes.Length; i++)
         {
-            int num = -1;
+            int authoritativeIndex = -1;
             if (!host)
             {
-                num = i;
+                authoritativeIndex = i;
             }
-            int num2 = JoystickManager.ConnectRemote(scs.joystickNids[i], scs.joystickTypes[i], num);
-            if (num2 >= 0 && scs.charNames != null && scs.charNames.Length > i)
+            int playerIndex = JoystickManager.ConnectRemote(scs.joystickNids[i], scs.joystickTypes[i], authoritativeIndex);
+            if (playerIndex >= 0 && scs.charNames != null && scs.charNames.Length > i)
             {
-                FFF.charNames[num2] = scs.charNames[i];
+                FFF.charNames[playerIndex] = scs.charNames[i];
             }
         }
     }

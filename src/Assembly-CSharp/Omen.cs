@@ -66,10 +66,10 @@ public class Omen : MoveSet
 
     protected override void ChildReset()
     {
-        Oscillate component = this.model.GetComponent<Oscillate>();
-        component.enabled = true;
+        Oscillate oscillate = this.model.GetComponent<Oscillate>();
+        oscillate.enabled = true;
         this.spin_paused = false;
-        component.Slowdown(100f);
+        oscillate.Slowdown(100f);
         this.InitParticles();
         this.p_sparkle.Stop();
         this.p_spark.Stop();
@@ -77,26 +77,26 @@ public class Omen : MoveSet
 
     protected override void ChildUpdate()
     {
-        Oscillate component = this.model.GetComponent<Oscillate>();
-        component.spin_paused = this.spin_paused;
+        Oscillate oscillate = this.model.GetComponent<Oscillate>();
+        oscillate.spin_paused = this.spin_paused;
         if (this.fighter.Flailing() || this.fighter.lockoutTimer > 0f)
         {
             if (!this.prevflailing)
             {
                 this.prevflailing = true;
                 this.flailingDirection = UnityEngine.Random.insideUnitSphere.normalized;
-                Vector3 vector = this.flailingDirection * (120f + this.fighter.lockoutTimer * 200f + this.rig.velocity.magnitude * 50f);
-                if (Mathf.Abs(component.xr) < Mathf.Abs(vector.x))
+                Vector3 spin = this.flailingDirection * (120f + this.fighter.lockoutTimer * 200f + this.rig.velocity.magnitude * 50f);
+                if (Mathf.Abs(oscillate.xr) < Mathf.Abs(spin.x))
                 {
-                    component.xr = vector.x;
+                    oscillate.xr = spin.x;
                 }
-                if (Mathf.Abs(component.yr) < Mathf.Abs(vector.y))
+                if (Mathf.Abs(oscillate.yr) < Mathf.Abs(spin.y))
                 {
-                    component.yr = vector.y;
+                    oscillate.yr = spin.y;
                 }
-                if (Mathf.Abs(component.zr) < Mathf.Abs(vector.z))
+                if (Mathf.Abs(oscillate.zr) < Mathf.Abs(spin.z))
                 {
-                    component.zr = vector.z;
+                    oscillate.zr = spin.z;
                     return;
                 }
             }
@@ -306,10 +306,10 @@ public class Omen : MoveSet
 
         protected override List<AI_ControlsDesire> _Output(Fighter me, Fighter target)
         {
-            float num = this.ol.Magnitude();
+            float spinMagnitude = this.ol.Magnitude();
             Vector2 v = target.transform.position - me.transform.position;
             List<AI_ControlsDesire> list = new List<AI_ControlsDesire>();
-            if ((double)num < 400.0 || me.GetCurrentAbilityButton().Equals("X"))
+            if (spinMagnitude < 400.0 || me.GetCurrentAbilityButton().Equals("X"))
             {
                 if (me.GetCurrentAbilityButton().Equals("") && !Controls.ButtonAtAll("X", me.player) && me.GetCurrentAbility() == null)
                 {

@@ -100,10 +100,10 @@ public class MainCameraPivot : MonoBehaviour
 
 		//Now make sure the camera doesn't go outside the stage.
 		float maxdistcam = LifeBox.DIMENSIONS.y / 2;
-		float yasdfdist = LifeBox.DIMENSIONS.x * 0.5625f / 2; //To accomodate screen sizes of 16:9 ratio (and taller)
-		if (yasdfdist < maxdistcam)
+		float maxdistfromwidth = LifeBox.DIMENSIONS.x * 0.5625f / 2; //To accomodate screen sizes of 16:9 ratio (and taller)
+		if (maxdistfromwidth < maxdistcam)
 		{
-			maxdistcam = yasdfdist;
+			maxdistcam = maxdistfromwidth;
 		}
 		ydist = Mathf.Clamp(ydist, 0, maxdistcam);
 

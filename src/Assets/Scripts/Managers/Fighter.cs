@@ -838,8 +838,8 @@ public class Fighter : MonoBehaviour, CanHit
 
       if (currentState != State.Grounded && currentState != State.LedgeGrab) //midair jump shenanigans
       {
-        float v0 = Controls.LStick(player).x * stats.aerialDash * 1f;
-        lastGroundVelocity = ((v0) + rig.velocity.x) * 0.5f;
+        float stickVelocity = Controls.LStick(player).x * stats.aerialDash * 1f;
+        lastGroundVelocity = ((stickVelocity) + rig.velocity.x) * 0.5f;
         SetXV(lastGroundVelocity);
         midairJumpRemaining = false;
         moveSet.Jump(true);
@@ -986,9 +986,9 @@ public class Fighter : MonoBehaviour, CanHit
           }
 
 					statusDrawer.ShieldHit();
-        	Vector3 v3 =  (Vector3)(((Vector2)transform.position + (Vector2)h.transform.position) / 2f);
-        	v3.z = transform.position.z - 0.1f;
-					Instantiate (Resources.Load<GameObject>("Effects/SmallHit"), v3, Quaternion.identity);
+        	Vector3 shieldEffectPos =  ((Vector2)transform.position + (Vector2)h.transform.position) / 2f;
+        	shieldEffectPos.z = transform.position.z - 0.1f;
+					Instantiate (Resources.Load<GameObject>("Effects/SmallHit"), shieldEffectPos, Quaternion.identity);
 
 					Instantiate (Resources.Load<GameObject>("Effects/SmallHit"), transform.position + new Vector3(0f, 0f, -0.2f), Quaternion.identity);
 
@@ -1042,9 +1042,9 @@ public class Fighter : MonoBehaviour, CanHit
 
 				manually_flailing = false;
 
-        Vector3 v32 =  (Vector3)(((Vector2)transform.position + (Vector2)h.transform.position) / 2f);
-        v32.z = transform.position.z - 0.1f;
-				Instantiate (Resources.Load<GameObject>("Effects/MediumHit"), v32, Quaternion.identity);
+        Vector3 hitEffectPos =  ((Vector2)transform.position + (Vector2)h.transform.position) / 2f;
+        hitEffectPos.z = transform.position.z - 0.1f;
+				Instantiate (Resources.Load<GameObject>("Effects/MediumHit"), hitEffectPos, Quaternion.identity);
         if (currentState == State.Helpless)
         {
           currentState = State.Aerial;
@@ -1191,12 +1191,12 @@ public class Fighter : MonoBehaviour, CanHit
 
   private Vector2 AverageNormal (Collision2D col) {
     Vector2 res = Vector2.zero;
-    int num = 0;
+    int count = 0;
     for (int i = 0; i < col.contacts.Length; i++) {
       res += col.contacts[i].normal;
-      num++;
+      count++;
     }
-    res /= num;
+    res /= count;
     return res;
   }
 

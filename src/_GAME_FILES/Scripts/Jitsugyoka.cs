@@ -249,10 +249,10 @@ public class Jitsugyoka : MoveSet
             {
                 for (int i = 0; i < backups.Count; i++)
                 {
-                    List<AI_ControlsDesire> x = backups[i].Output(me, target);
-                    if (x.Count > 0)
+                    List<AI_ControlsDesire> backupOutput = backups[i].Output(me, target);
+                    if (backupOutput.Count > 0)
                     {
-                        return x;
+                        return backupOutput;
                     }
                 }
             }
@@ -604,10 +604,10 @@ public class Jitsugyoka : MoveSet
         stick = ForceDirection(stick);
         while (shots>0)
         {
-            Vector2 sss = Controls.LStick(player);
-            if (sss.magnitude > 0) {
-                sss = sss.normalized;
-                stick = Vector3.RotateTowards(stick, sss, 0.1f, 0);
+            Vector2 aim = Controls.LStick(player);
+            if (aim.magnitude > 0) {
+                aim = aim.normalized;
+                stick = Vector3.RotateTowards(stick, aim, 0.1f, 0);
             }
 
             shots--;

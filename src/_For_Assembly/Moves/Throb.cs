@@ -44,14 +44,14 @@ public class Throb : MoveSet {
 
 	protected override IEnumerator X (Vector2 stick) {
 		float charge = 0f;
-		float s_t = 0.05f;
-		bool s = false;
+		float sound_t = 0.05f;
+		bool sound_played = false;
 		while (Controls.ButtonAtAll ("X", fighter.player)) {
-			if (s_t <= 0f && !s) {
-				s = true;
+			if (sound_t <= 0f && !sound_played) {
+				sound_played = true;
 				FTools.PlaySound ("throb_charge", 0.7f).pitch = Random.Range (0.8f, 1.2f);
 			}
-			s_t -= Time.deltaTime;
+			sound_t -= Time.deltaTime;
 			for (int a = 0; a < hearts.Count; a++) {
 				hearts [a].charging = true;
 			}
@@ -136,14 +136,14 @@ public class Throb : MoveSet {
 		}
 		if (fighter.TouchingGround ()) {
 			yield return 1;
-			float b = 0.15f;
+			float heart_t = 0.15f;
 			rig.velocity *= 0f;
 			while (Controls.ButtonAtAll ("B", fighter.player)) {
 				rig.velocity *= 0f;
 				yield return 1;
-				b -= Time.deltaTime;
-				if (b <= 0f) {
-					b += 0.15f;
+				heart_t -= Time.deltaTime;
+				if (heart_t <= 0f) {
+					heart_t += 0.15f;
 					FTools.PlaySound ("throb_growl", 0.6f).pitch = Random.Range (0.8f, 1.2f);
 					CreateHeart ();
 				}

@@ -20,8 +20,8 @@ public class Tentacle : MonoBehaviour {
 			return;
 		}
 		for (int a = 0; a < numverts; a++) {
-			float num = (float)a / (float)(numverts - 1);
-			Vector3 pos = from + (to - from) * num;
+			float progress = (float)a / (float)(numverts - 1);
+			Vector3 pos = from + (to - from) * progress;
 			verts.Add (pos);
 		}
 
@@ -34,10 +34,10 @@ public class Tentacle : MonoBehaviour {
 		Vector3 dif = Vector3.Cross (to - from, Vector3.forward);
 		dif = dif.normalized;
 		for (int a = 0; a < numverts; a++) {
-			float num = (float)a / (float)(numverts - 1);
-			Vector3 pos = from + (to - from) * num;
-			float mag2 = Mathf.Sin (FTools.IncrementalRound (Time.timeSinceLevelLoad, 0.07f) * sinspeed + num / period) * (mag * num);
-			pos += dif * mag2;
+			float progress = (float)a / (float)(numverts - 1);
+			Vector3 pos = from + (to - from) * progress;
+			float offset = Mathf.Sin (FTools.IncrementalRound (Time.timeSinceLevelLoad, 0.07f) * sinspeed + progress / period) * (mag * progress);
+			pos += dif * offset;
 			verts [a] = pos;
 		}
 		lr.SetPositions (verts.ToArray());

@@ -45,12 +45,12 @@ public class TextFireGlow : MonoBehaviour {
 		while (timer < total) {
 			yield return 1;
 			timer += Time.deltaTime;
-			float num = timer / total;
+			float progress = timer / total;
 
-			tm.transform.position = Vector3.Lerp (pos - dif, pos + dif, num);
-			num = (num - 0.5f) * 2;
-			num = Mathf.Abs (num);
-			FTools.SetAlpha(tm, (1f - num) * col.a);
+			tm.transform.position = Vector3.Lerp (pos - dif, pos + dif, progress);
+			progress = (progress - 0.5f) * 2;
+			progress = Mathf.Abs (progress);
+			FTools.SetAlpha(tm, (1f - progress) * col.a);
 		}
 		tm.gameObject.SetActive (false);
 		available.Add (tm);

@@ -47,12 +47,12 @@ public class Volleybrawler : MoveSet {
         protected override List<AI_ControlsDesire> _Output(Fighter me, Fighter target) {
             List<AI_ControlsDesire> outp = new List<AI_ControlsDesire>();
 
-            Vector2 playerToBall = target.transform.position - me.transform.position;
+            Vector2 meToTarget = target.transform.position - me.transform.position;
 
             if (vb.hasBall) {
                 if (!Controls.ButtonAtAll("B", me.player)) {
                     outp.Add(new AI_ControlsDesire("B", 1f));
-                    outp.Add(new AI_ControlsDesire("L_X", playerToBall.x));
+                    outp.Add(new AI_ControlsDesire("L_X", meToTarget.x));
                     outp.Add(new AI_ControlsDesire("L_Y", 1f));
                 }
             }else if (vb.ball != null) {
@@ -77,25 +77,25 @@ public class Volleybrawler : MoveSet {
                     if (vb.ball.transform.localScale.x > 3 || meToBall.magnitude > 4) {
                         if (Mathf.Sin(Time.timeSinceLevelLoad * (20f)) < 0f) {
                             outp.Add(new AI_ControlsDesire("X", 1f));
-                            outp.Add(new AI_ControlsDesire("L_X", playerToBall.x));
-                            outp.Add(new AI_ControlsDesire("L_Y", playerToBall.y));
+                            outp.Add(new AI_ControlsDesire("L_X", meToTarget.x));
+                            outp.Add(new AI_ControlsDesire("L_Y", meToTarget.y));
                         }
                     }else {
                         outp.Add(new AI_ControlsDesire("X", 1f));
-                        outp.Add(new AI_ControlsDesire("L_X", playerToBall.x));
-                        outp.Add(new AI_ControlsDesire("L_Y", playerToBall.y));
+                        outp.Add(new AI_ControlsDesire("L_X", meToTarget.x));
+                        outp.Add(new AI_ControlsDesire("L_Y", meToTarget.y));
                     }
                 }else if(meToBall.magnitude < 20f) {
                     //Use less charge at longer distance
                     if (Mathf.Sin(Time.timeSinceLevelLoad * (8f)) > -0.4f) {
                         outp.Add(new AI_ControlsDesire("X", 1f));
-                        outp.Add(new AI_ControlsDesire("L_X", playerToBall.x));
-                        outp.Add(new AI_ControlsDesire("L_Y", playerToBall.y));
+                        outp.Add(new AI_ControlsDesire("L_X", meToTarget.x));
+                        outp.Add(new AI_ControlsDesire("L_Y", meToTarget.y));
                     }
                 }else {
                     outp.Add(new AI_ControlsDesire("X", 1f));
-                    outp.Add(new AI_ControlsDesire("L_X", playerToBall.x));
-                    outp.Add(new AI_ControlsDesire("L_Y", playerToBall.y));
+                    outp.Add(new AI_ControlsDesire("L_X", meToTarget.x));
+                    outp.Add(new AI_ControlsDesire("L_Y", meToTarget.y));
                 }
             }
 

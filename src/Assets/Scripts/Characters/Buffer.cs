@@ -282,12 +282,12 @@ public class Buffer : MoveSet
             StandardAnimationUpdate();
         }
 
-        float m = Xt;
-        if (Yt > m) { m = Yt; }
-        if (Bt > m) { m = Bt; }
-        Xt = m;
-        Yt = m;
-        Bt = m;
+        float maxCooldown = Xt;
+        if (Yt > maxCooldown) { maxCooldown = Yt; }
+        if (Bt > maxCooldown) { maxCooldown = Bt; }
+        Xt = maxCooldown;
+        Yt = maxCooldown;
+        Bt = maxCooldown;
 
         if (Xt <= 0 && Yt <= 0 && Bt <= 0)
         {
@@ -505,7 +505,7 @@ public class Buffer : MoveSet
         {
             p_launch.Play();
             yield return 1;
-            FFF.ScreenFreeze(Mathf.Clamp(((float)buffer.Count) / 10f * 0.1f, 0.1f, 0.25f));
+            FFF.ScreenFreeze(Mathf.Clamp(buffer.Count / 10f * 0.1f, 0.1f, 0.25f));
             go = FTools.Create("Effects/BufferGo");
             go.transform.parent = transform;
             go.transform.localPosition = new Vector3(0,0,0.5f);

@@ -187,9 +187,9 @@ public class Lettuce : MoveSet
     protected override IEnumerator B(Vector2 stick)
     {
 		FTools.PlaySound("warning0", 0.4f);
-		GameObject g_a = FTools.Create("Effects/Lockon");
-		g_a.transform.parent = transform;
-		g_a.transform.localPosition = Vector3.zero;
+		GameObject lockon = FTools.Create("Effects/Lockon");
+		lockon.transform.parent = transform;
+		lockon.transform.localPosition = Vector3.zero;
 
 		float t = 0.5f;
 		float held = 0.5f;
@@ -295,7 +295,7 @@ public class Lettuce : MoveSet
 		slashing = true;
 		rig.velocity = new Vector2(rig.velocity.x, 35);
 
-		float aat = 90 * Mathf.Deg2Rad;
+		float angle = 90 * Mathf.Deg2Rad;
 		for (int i = 0; i < numSlashes; i++)
 		{
 			FTools.PlaySound(slashSound, 0.4f);
@@ -315,8 +315,8 @@ public class Lettuce : MoveSet
 					g.transform.right = -stick;
 					g.GetComponentInChildren<Hit>().direction = Vector2.up;
 				}
-				stick = new Vector2(Mathf.Cos(aat), Mathf.Sin(aat));
-				aat += Time.deltaTime * 200;
+				stick = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
+				angle += Time.deltaTime * 200;
 
 				fighter.direction = stick;
 

@@ -11,10 +11,10 @@ public class HopAround : MonoBehaviour { // Saves a lot of tediaus sets of code 
 		t = Random.Range(0f, 100f);
 		speed *= Random.Range(0.9f,1.1f);
 	}
-	float mm;
+	float screenScale;
 	void LateUpdate () {
-		mm = (float)Screen.width/100f;
-		transform.localPosition = home + new Vector3(Mathf.Sin(t)*xMag*mm, Mathf.Abs(Mathf.Cos(t))*yMag*mm, 0);
+		screenScale = Screen.width/100f;
+		transform.localPosition = home + new Vector3(Mathf.Sin(t)*xMag*screenScale, Mathf.Abs(Mathf.Cos(t))*yMag*screenScale, 0);
 		t += Time.deltaTime*speed;
 	}
 

@@ -47,7 +47,7 @@ public class TagEnter : MonoBehaviour {
 		if (inside) {
 			h.no_rotate = true;
 			holder.transform.localScale = Vector3.Lerp (holder.transform.localScale, Vector3.one, Time.deltaTime * 100);
-			int num = 0;
+			int letterIndex = 0;
 			bool bbreak = false;
 			if (h != null) {
 				if (Controls.ButtonDown ("B", h.playerNum) || Controls.ButtonDown ("X", h.playerNum)) {
@@ -60,11 +60,11 @@ public class TagEnter : MonoBehaviour {
 					if (m.click) {
 						if (m.clicking.Contains (h)) {
 							if (t.Length < max_chars) {
-								t += chars [num] + "";
+								t += chars [letterIndex] + "";
 							}
 						}
 					}
-					num++;
+					letterIndex++;
 				}
 			}
 			if (bbreak || (backSpace.click && backSpace.clicking.Contains(h))) {

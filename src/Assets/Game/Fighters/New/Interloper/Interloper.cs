@@ -17,11 +17,11 @@ public class Interloper : MoveSet {
 		}
 
 		GetComponent<Collider2D>().enabled = !in_other_realm && entering == null;
-		float a = 1f;
+		float targetAlpha = 1f;
 		if (in_other_realm) {
-			a = 0f;
+			targetAlpha = 0f;
 		}
-		fighter.Sprite().GetComponent<FighterSprite>().alpha = FTools.FloatMoveToward(fighter.Sprite().GetComponent<FighterSprite>().alpha, a, Time.deltaTime*100f);
+		fighter.Sprite().GetComponent<FighterSprite>().alpha = FTools.FloatMoveToward(fighter.Sprite().GetComponent<FighterSprite>().alpha, targetAlpha, Time.deltaTime*100f);
 
 		// Controls
 		if (entering == null && !in_other_realm && InterloperDoor.inst != null && Vector2.Distance(fighter.Ass(), InterloperDoor.inst.transform.position) < 1f && Controls.LStick(player).y >= 0.8f) {

@@ -23,13 +23,13 @@ public class AI_AU_DirectedAttack : AI_AbilityUnderstanding
 	protected override List<AI_ControlsDesire> _Output(Fighter me, Fighter target)
 	{
 		List<AI_ControlsDesire> output = new List<AI_ControlsDesire>();
-		Vector2 v = target.transform.position - me.transform.position;
-		if ((me.Grounded() || !groundOnly) && v.magnitude <= range && Vector2.Angle(direction, v) <= angle && !Controls.ButtonAtAll(button, me.player))
+		Vector2 toTarget = target.transform.position - me.transform.position;
+		if ((me.Grounded() || !groundOnly) && toTarget.magnitude <= range && Vector2.Angle(direction, toTarget) <= angle && !Controls.ButtonAtAll(button, me.player))
 		{
 			output.Add(new AI_ControlsDesire(button, 1));
-			Vector2 s = Stick(v);
-			output.Add(new AI_ControlsDesire("L_X", s.x));
-			output.Add(new AI_ControlsDesire("L_Y", s.y));
+			Vector2 aim = Stick(toTarget);
+			output.Add(new AI_ControlsDesire("L_X", aim.x));
+			output.Add(new AI_ControlsDesire("L_Y", aim.y));
 		}
 		return output;
 	}

@@ -28,13 +28,13 @@ public class MAI_ChaseMixupBehaviour : MAI_Behavior
 			}
 		}
 
-		Vector2 v = target.transform.position - me.transform.position;
-		if (Mathf.Abs(v.x) > parent.desiredRange)
+		Vector2 toTarget = target.transform.position - me.transform.position;
+		if (Mathf.Abs(toTarget.x) > parent.desiredRange)
 		{
-			controls.Add(new AI_ControlsDesire("L_X", Mathf.Sign(v.x)));
+			controls.Add(new AI_ControlsDesire("L_X", Mathf.Sign(toTarget.x)));
 		}
 
-		bool jump = v.y > 2f || !me.CheckGround(v.x < 0, 1.5f, 200f) || Random.Range(0, 20) == 0;
+		bool jump = toTarget.y > 2f || !me.CheckGround(toTarget.x < 0, 1.5f, 200f) || Random.Range(0, 20) == 0;
 		if (jump && !Controls.ButtonAtAll("A", me.player))
 		{
 			controls.Add(new AI_ControlsDesire("A", 1));

@@ -107,10 +107,10 @@ public class ModularAI
 								{
 									aggro = target;
 								}
-								List<AI_ControlsDesire> rt = abilities[i].Output(parent, target);
-								if (rt.Count > 0)
+								List<AI_ControlsDesire> abilityOutput = abilities[i].Output(parent, target);
+								if (abilityOutput.Count > 0)
 								{
-									output = rt;
+									output = abilityOutput;
 									aggro = target;
 									return;
 								}

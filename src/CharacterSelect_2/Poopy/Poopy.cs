@@ -332,8 +332,7 @@ public class Poopy : MoveSet
                 towards = -towards;
             }
             fighter.direction = towards;
-            Vector2 target = towards * power;
-            rig.velocity = target;
+            rig.velocity = towards * power;
 
             MakeBiteHitbox(rig.velocity, 0.35f, 0.45f);
             anim.SetAnimation("bite", true);
@@ -386,7 +385,7 @@ public class Poopy : MoveSet
     Hit lastbite;
     private Hit last_launch_bite;
 
-    private Hit MakeBiteHitbox(Vector3 v, float t, float mult = 1f)
+    private Hit MakeBiteHitbox(Vector3 direction, float stayTime, float mult = 1f)
     {
         if(lastbite != null)
         {
@@ -396,8 +395,8 @@ public class Poopy : MoveSet
         Hit hit = Hit.CreateHitbox(fighter, transform.position, 10);
         hit.transform.rotation = transform.rotation;
         hit.transform.localScale = Vector3.one * 2;
-        hit.direction = v;
-        hit.stayTime = t;
+        hit.direction = direction;
+        hit.stayTime = stayTime;
 
         hit.transform.parent = transform;
         hit.transform.localPosition = new Vector3(0, 0, 0);

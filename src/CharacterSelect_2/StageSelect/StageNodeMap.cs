@@ -38,15 +38,15 @@ public class StageNodeMap : MonoBehaviour
         nodes = new List<StageNode>();
 
         Vector2 cast = MIN;
-        int stage = LayerMask.GetMask("Stage", "PassableStage");
+        int stageMask = LayerMask.GetMask("Stage", "PassableStage");
         while (cast.x <= MAX.x)
         {
-            RaycastHit2D[] hit = Physics2D.LinecastAll(cast, cast + new Vector2(0, -LifeBox.DIMENSIONS.y), stage);
+            RaycastHit2D[] hit = Physics2D.LinecastAll(cast, cast + new Vector2(0, -LifeBox.DIMENSIONS.y), stageMask);
             for(int i=0; i< hit.Length; i++)
             {
                 StageNode n = new StageNode();
                 n.parent = hit[i].collider.transform;
-                n.localPosition = (Vector2) n.parent.transform.InverseTransformPoint(hit[i].point);
+                n.localPosition = n.parent.transform.InverseTransformPoint(hit[i].point);
                 nodes.Add(n);
             }
             cast.x += space_between_casts;

@@ -345,7 +345,7 @@ public class Crab : MoveSet
         }
 
         b.transform.position = transform.position + off;
-        b.velocity = (Vector2)Random.insideUnitCircle * 2f;
+        b.velocity = Random.insideUnitCircle * 2f;
 
 
         if(stick.magnitude == 0f)

@@ -10,13 +10,13 @@ public class CrabBubble : MonoBehaviour
 	SpriteRenderer sr;
 	static List<CrabBubble> available = new List<CrabBubble>();
 	public Sprite[] bubbles;
-	int i;
+	int spriteIndex;
 	public Sprite[] pops;
 	float timer = 5f;
 	public LayerMask poptest;
 	private bool popped = false;
 
-    float d;
+    float wobbleOffset;
 	void Awake()
 	{
 		sr = GetComponent<SpriteRenderer>();
@@ -24,10 +24,10 @@ public class CrabBubble : MonoBehaviour
 
 	void OnEnable()
 	{
-		i = Random.Range(0, bubbles.Length);
-		sr.sprite = bubbles[i];
+		spriteIndex = Random.Range(0, bubbles.Length);
+		sr.sprite = bubbles[spriteIndex];
 		popped = false;
-        d = Random.Range(0f, 100f);
+        wobbleOffset = Random.Range(0f, 100f);
 		timer = 6f;
 		transform.localScale = Vector3.one;
         popped = false;
@@ -60,7 +60,7 @@ public class CrabBubble : MonoBehaviour
 		else
 		{
 			// Floatign up, and going in whatever speed it goes.
-			transform.position += new Vector3(Mathf.Sin(Time.timeSinceLevelLoad * 6f + d) * 0.3f, 1f, 0f) * Time.deltaTime;
+			transform.position += new Vector3(Mathf.Sin(Time.timeSinceLevelLoad * 6f + wobbleOffset) * 0.3f, 1f, 0f) * Time.deltaTime;
 			transform.position += (Vector3)velocity * Time.deltaTime;
 			velocity = Vector2.MoveTowards(velocity, Vector2.zero, Time.deltaTime * 2f);
 		}
@@ -68,7 +68,7 @@ public class CrabBubble : MonoBehaviour
 
 	IEnumerator Pop()
 	{
-		sr.sprite = pops[i];
+		sr.sprite = pops[spriteIndex];
 		yield return new WaitForSeconds(0.05f);
 		if(!dontAddToList)
 		{
@@ -87,9 +87,9 @@ public class CrabBubble : MonoBehaviour
 		{
 			return FTools.Create("Effects/CrabBubble").GetComponent<CrabBubble>();
 		}
-		CrabBubble o = available[0];
+		CrabBubble bubble = available[0];
 		available.RemoveAt(0);
-		o.gameObject.SetActive(true);
-		return o;
+		bubble.gameObject.SetActive(true);
+		return bubble;
 	}
 }

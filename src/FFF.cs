@@ -193,24 +193,24 @@ public class FFF : MonoBehaviour {
 	{
 		if (WIN)
 			return;
-		int activePlayers = -1;
+		int survivor = -1;
 		for(int i = 1; i < lives.Length; i++)
 		{
 			if(JoystickManager.PlayerActive(i) && lives[i] > 0)
 			{
-				if (activePlayers != -1)
+				if (survivor != -1)
 					return;
 				else
-					activePlayers = i;
+					survivor = i;
 			}
 		}
-		if(activePlayers != -1) {
-			GameObject screenCenter = FTools.Create("Effects/BigDie");
-			screenCenter.transform.position = f.transform.position;
-			screenCenter.transform.forward = -screenCenter.transform.position;
+		if(survivor != -1) {
+			GameObject bigDie = FTools.Create("Effects/BigDie");
+			bigDie.transform.position = f.transform.position;
+			bigDie.transform.forward = -bigDie.transform.position;
 			MainCameraPivot.shake = 2f;
 			ScreenFreeze (0.1f);
-			inst.StartCoroutine (inst.WinRtn (activePlayers));
+			inst.StartCoroutine (inst.WinRtn (survivor));
 		}
 	}
 

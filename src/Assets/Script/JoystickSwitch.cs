@@ -48,28 +48,28 @@ public class JoystickSwitch : MonoBehaviour
             return;
         }
         base_joystick_button.enabled = true;
-        int hol = 0;
+        int handsOver = 0;
         foreach(Hand h in Hand.allHands)
         {
-            Vector2 handY = h.Finger().transform.position;
+            Vector2 fingerPos = h.Finger().transform.position;
             if(overlapping)
             {
-                if(col.OverlapPoint(handY))
+                if(col.OverlapPoint(fingerPos))
                 {
                     h.no_rotate = true;
-                    hol++;
+                    handsOver++;
                 }
             }
             else
             {
-                if(base_joystick_button.GetComponent<Collider2D>().OverlapPoint(handY))
+                if(base_joystick_button.GetComponent<Collider2D>().OverlapPoint(fingerPos))
                 {
                     h.no_rotate = true;
-                    hol++;
+                    handsOver++;
                 }
             }
         }
-        overlapping = hol > 0;
+        overlapping = handsOver > 0;
         int number_of_visible = 0;
         for(int i = 0; i < joystick_buttons.Count; i++)
         {
@@ -84,8 +84,8 @@ public class JoystickSwitch : MonoBehaviour
                 Collider2D coljb = jb.GetComponent<Collider2D>();
                 foreach(Hand h in Hand.allHands)
                 {
-                    Vector2 handY = h.Finger().transform.position;
-                    if(coljb.OverlapPoint(handY))
+                    Vector2 fingerPos = h.Finger().transform.position;
+                    if(coljb.OverlapPoint(fingerPos))
                     {
                         alpha_target = 1f;
                         if(!h.Click())

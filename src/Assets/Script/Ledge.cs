@@ -89,9 +89,9 @@ public class Ledge : MonoBehaviour
 		}
 		if(ignores.Contains(f))
 		{
-			int gtf = ignores.IndexOf(f);
-			ignores.RemoveAt(gtf);
-			ignoretimers.RemoveAt(gtf);
+			int index = ignores.IndexOf(f);
+			ignores.RemoveAt(index);
+			ignoretimers.RemoveAt(index);
 		}
 	}
 	

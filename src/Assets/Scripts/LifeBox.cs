@@ -14,7 +14,7 @@ public class LifeBox : MonoBehaviour
 		inst = this;
 		DIMENSIONS = GetComponent<BoxCollider2D>().size;
 		CENTER = (Vector2)transform.position + GetComponent<BoxCollider2D>().offset;
-		CAMCENTER = (Vector2)transform.position;
+		CAMCENTER = transform.position;
 	}
 
     private bool WellWithinBounds(Vector2 pos)

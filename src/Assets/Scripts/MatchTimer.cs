@@ -18,10 +18,10 @@ public class MatchTimer : MonoBehaviour
 		if (FFF.use_timer)
 		{
 			int time_int = Mathf.FloorToInt(FFF.match_timer);
-			int seconds = time_int / 60;
-			int frames = time_int - seconds * 60;
-			int ms = Mathf.FloorToInt((FFF.match_timer - time_int)*100);
-			text.text = seconds.ToString("00") + ":" + frames.ToString("00") + ":" + ms.ToString("00");
+			int minutes = time_int / 60;
+			int seconds = time_int - minutes * 60;
+			int hundredths = Mathf.FloorToInt((FFF.match_timer - time_int)*100);
+			text.text = minutes.ToString("00") + ":" + seconds.ToString("00") + ":" + hundredths.ToString("00");
 		}
         else
         {

@@ -36,8 +36,8 @@ public class Joystick_Keyboard : Joystick
         {
             return KeyCode.KeypadEnter;
         }
-        int num = int.Parse(kp);
-        return (KeyCode) (System.Int32.MaxValue - (System.Int32.MaxValue - 256) + num);
+        int digit = int.Parse(kp);
+        return (KeyCode) (System.Int32.MaxValue - (System.Int32.MaxValue - 256) + digit);
     }
 
 	protected override bool _ButtonDown(string button)

@@ -36,12 +36,12 @@ public class Joystick_XBox : Joystick
 			return 0;
 		}
 		value = Mathf.Clamp(value,-1,1);
-		float sign2 = 1;
+		float sign = 1;
 		if(value < 0)
 		{
-			sign2 = -1;
+			sign = -1;
 		}
-		value = Mathf.Pow(value,2)*sign2;
+		value = Mathf.Pow(value,2)*sign;
 		return value;
 	}
 }

@@ -49,13 +49,13 @@ public class FighterSprite : MonoBehaviour
         Color col = new Color(1, 1, 1, alpha);
         if(fighter.Helpless())
         {
-            float alpha = (Mathf.Sin(Time.realtimeSinceStartup * 35f) + 1f);
-            col = new Color(alpha, alpha, alpha, this.alpha);
+            float brightness = (Mathf.Sin(Time.realtimeSinceStartup * 35f) + 1f);
+            col = new Color(brightness, brightness, brightness, this.alpha);
         }
         else if(fighter.lockoutTimer > 0)
         {
-            float alpha = (Mathf.Sin(Time.realtimeSinceStartup * 70f) + 1f);
-            col = new Color(alpha, alpha, alpha, this.alpha);
+            float brightness = (Mathf.Sin(Time.realtimeSinceStartup * 70f) + 1f);
+            col = new Color(brightness, brightness, brightness, this.alpha);
         }
         sr.color = col;
         Color shade = shadow.color;
